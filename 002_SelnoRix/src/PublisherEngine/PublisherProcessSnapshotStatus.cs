@@ -1,0 +1,12 @@
+namespace SelnoRix.PublisherEngine;
+
+internal enum PublisherProcessSnapshotStatus
+{
+    /// <summary>
+    /// TimedOut and Busy are separate from Unavailable.
+    /// </summary>
+    Success,
+    TimedOut,
+    Busy,
+    Unavailable
+}
