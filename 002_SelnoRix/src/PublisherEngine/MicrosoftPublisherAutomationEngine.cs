@@ -359,6 +359,9 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
         logger.Info("Publisher STA lifecycle revision: STA-PUMP-5 (isolated worker only).");
         logger.Info("Microsoft Publisher COM worker callback is isolated from the GUI process.");
 
+        // The baseline of running MSPUB processes lets the worker report, after the batch, any
+        // Publisher instance that did not exit; the guard only logs.
+        var processGuard = await PublisherProcessGuard.CaptureAsync(logger).ConfigureAwait(false);
         await _staTaskRunner.RunAsync(() =>
         {
             logger.Info("Microsoft Publisher COM STA batch callback started.");
@@ -373,6 +376,7 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
         }, cancellationToken)
         .ConfigureAwait(false);
 
+        await processGuard.ObserveExitAsync(logger).ConfigureAwait(false);
         logger.Info("Microsoft Publisher COM worker callback returned. The worker process will now exit.");
     }
 

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
+using SelnoRix.Branding;
 
 namespace SelnoRix.Utilities;
 
@@ -8,12 +9,12 @@ internal static class ExternalLinkLauncher
 {
     public static void OpenWebsite(Window owner)
     {
-        Open(owner, "https://docconverter.example");
+        Open(owner, ApplicationBranding.WebsiteUrl);
     }
 
     public static void OpenSupportPage(Window owner)
     {
-        Open(owner, "https://ko-fi.com/example-creator");
+        Open(owner, ApplicationBranding.SupportUrl);
     }
 
     private static void Open(Window owner, string url)
@@ -22,7 +23,7 @@ internal static class ExternalLinkLauncher
         // any other string shows a message instead of being handed to the shell.
         if (!Uri.TryCreate(url, UriKind.Absolute, out Uri? destination) ||
             destination.Scheme != Uri.UriSchemeHttps ||
-            url is not ("https://docconverter.example" or "https://ko-fi.com/example-creator"))
+            url is not (ApplicationBranding.WebsiteUrl or ApplicationBranding.SupportUrl))
         {
             MessageBox.Show(
                 owner,
