@@ -1757,6 +1757,21 @@ namespace Microsoft.Office.Interop.Publisher
 
 		public void Dispose()
 		{
+			// Handlers still added are unadvised and the connection point is released, as the
+			// remove methods do for the last one, so Publisher stops calling their sinks.
+			lock (this)
+			{
+				if (m_ConnectionPoint != null)
+				{
+					foreach (Microsoft.Office.Interop.Publisher.ApplicationEvents_SinkHelper tmpSinkHelper in m_aEventSinkHelpers)
+					{
+						m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+					}
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			System.GC.SuppressFinalize(this);
 		}
 		#endregion

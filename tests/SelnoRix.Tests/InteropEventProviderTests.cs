@@ -10,7 +10,7 @@ namespace SelnoRix.Tests;
 public sealed class InteropEventProviderTests
 {
     [Fact]
-    public void HandlersRunThroughTheirSinksAndRemovingOneUnadvisesOnlyIt()
+    public void HandlersRunThroughTheirSinksRemovingOneUnadvisesOnlyItAndDisposingUnadvisesTheRest()
     {
         var container = new FakeConnectionPointContainer();
         var provider = new ApplicationEvents_EventProvider(container);
@@ -45,6 +45,11 @@ public sealed class InteropEventProviderTests
         remaining.DocumentBeforeClose(document, ref cancelClose);
         Assert.Single(opened);
         Assert.True(cancelClose);
+
+        // Disposing with a handler still added unadvises its sink as well. The connection point is
+        // released after that with ReleaseComObject, which fails on this fake outside real COM.
+        _ = Record.Exception(provider.Dispose);
+        Assert.Empty(container.Point.Sinks);
     }
 
     private sealed class FakeConnectionPointContainer : IConnectionPointContainer

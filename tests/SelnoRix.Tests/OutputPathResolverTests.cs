@@ -43,13 +43,22 @@ public sealed class OutputPathResolverTests
             .ResolveAsync(file, options, new HashSet<string>(), CancellationToken.None));
     }
 
-    [Fact]
-    public async Task NameTakenEarlierInTheBatchIsRenamedWithoutAsking()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task NameTakenEarlierInTheBatchIsRenamedWithoutAsking(bool pdfAlreadyOnDisk)
     {
         using var temp = new TempFolder();
+        if (pdfAlreadyOnDisk)
+        {
+            Directory.CreateDirectory(temp.Combine("out"));
+            File.WriteAllText(temp.Combine("out", "x.pdf"), "old");
+        }
+
         var conflicts = new FixedConflictAnswer(ConflictResolution.Cancel);
         var resolver = new OutputPathResolver(conflicts);
-        var options = new BatchConversionOptions { OutputMode = OutputMode.CustomFolder, CustomOutputFolder = temp.Combine("out"), PreserveFolderStructure = false };
+        // Replace lets the first file overwrite the old PDF; the second must not overwrite the first's.
+        var options = new BatchConversionOptions { OutputMode = OutputMode.CustomFolder, CustomOutputFolder = temp.Combine("out"), PreserveFolderStructure = false, ConflictBehavior = ConflictBehavior.Replace };
         var reserved = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         var first = await resolver.ResolveAsync(Descriptor(temp.Combine("a", "x.pub"), temp.Path), options, reserved, CancellationToken.None);

@@ -50,8 +50,9 @@ public sealed class OutputPathResolver(IConflictResolutionService conflictResolu
             return ResolvedOutputPath.Convert(proposedPath, ConflictResolution.Replace);
         }
 
-        // Taken only by another file in this batch: renamed automatically without asking the user.
-        if (reservedByCurrentBatch && !existsOnDisk)
+        // Taken by another file in this batch, whether or not an older PDF of that name is on disk:
+        // renamed automatically without asking the user, so it never overwrites that file's output.
+        if (reservedByCurrentBatch)
         {
             return ConvertRenamed(proposedPath, reservedPaths);
         }

@@ -887,7 +887,8 @@ public sealed class MainViewModel : ObservableObject, IDisposable
     private void RefreshOutputPreviews()
     {
         var options = CreateBatchOptions(silent: true);
-        foreach (var file in Files)
+        // A converted file keeps the path its PDF was written to, which a rename may have changed.
+        foreach (var file in Files.Where(f => f.Status != ConversionStatus.Completed))
         {
             file.OutputPath = _outputPathPreviewService.GetPreviewPath(file.ToDescriptor(), options);
         }
