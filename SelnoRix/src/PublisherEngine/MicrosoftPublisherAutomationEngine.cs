@@ -28,14 +28,12 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
         if (IsIsolatedWorkerProcess())
         {
             // The worker process is marked by an environment variable set by the GUI process.
-            logger.Info("Publisher isolation revision: WORKER-PROCESS-7 (child COM worker).");
             // Inside the worker the jobs run on the STA thread of this process, where the COM
             // calls are made.
             logger.Info($"Microsoft Publisher batch queued for the message-pumped COM STA ({jobs.Count} file(s)).");
             return RunPublisherSessionAsync(jobs, progress, cancellationToken);
         }
 
-        logger.Info("Publisher isolation revision: WORKER-PROCESS-7.");
         logger.Info($"Starting {jobs.Count} Publisher file(s) in isolated worker process(es). The GUI process will not own Publisher COM state.");
         // In the GUI process the files are handed to child processes one at a time, never to
         // Publisher directly.
@@ -356,7 +354,6 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
         CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
-        logger.Info("Publisher STA lifecycle revision: STA-PUMP-5 (isolated worker only).");
         logger.Info("Microsoft Publisher COM worker callback is isolated from the GUI process.");
 
         // The baseline of running MSPUB processes lets the worker report, after the batch, any
@@ -396,7 +393,7 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
             return true;
         }
 
-        logger.Info("Stopping Microsoft Publisher COM dispatcher (STA-PUMP-5).");
+        logger.Info("Stopping Microsoft Publisher COM dispatcher.");
         var exited = await _staTaskRunner.ShutdownAsync(timeout).ConfigureAwait(false);
 
         if (exited)
@@ -429,7 +426,6 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
         }
 
         object? publisher = null;
-        logger.Info("Microsoft Publisher cleanup revision: COM-RELEASE-2.");
 
         try
         {

@@ -74,7 +74,7 @@ public sealed class PublisherProcessGuard
     public async Task ObserveExitAsync(IAppLogger logger)
     {
         ArgumentNullException.ThrowIfNull(logger);
-        logger.Info("Observing Publisher process exit after batch cleanup; COM dispatcher remains active (STA-PUMP-5 / EXIT-OBSERVE-4).");
+        logger.Info("Observing Publisher process exit after batch cleanup; COM dispatcher remains active.");
         if (_existingProcessIds is null)
         {
             logger.Warning("Publisher process observation skipped: no baseline was available. Publisher exit is unverified.");

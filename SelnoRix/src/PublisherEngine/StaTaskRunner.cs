@@ -59,7 +59,7 @@ public sealed class StaTaskRunner : IDisposable
                 var thread = new Thread(DispatchLoop)
                 {
                     IsBackground = true,
-                    Name = "SelnoRix COM STA dispatcher (STA-PUMP-5)"
+                    Name = "SelnoRix COM STA dispatcher"
                 };
                 thread.SetApartmentState(ApartmentState.STA);
                 _thread = thread;
