@@ -48,7 +48,7 @@ namespace Microsoft.Office.Interop.Publisher
 			// IConnectionPointContainer from ComTypes turns a failing HRESULT into an exception.
 			// In that case neither field is set, and the next add calls Init again.
 			m_ConnectionPointContainer.FindConnectionPoint(ref tmpguid, out tmp);
-			m_ConnectionPoint = (IConnectionPoint)tmp;
+			m_ConnectionPoint = tmp;
 			// A fresh list goes with every newly found connection point, so cookies from a
 			// released connection are never kept.
 			m_aEventSinkHelpers = new ArrayList();

@@ -105,7 +105,7 @@ public static class LibreOfficeRuntimeLocator
             string? parent = GetDirectoryNameSafe(root);
             if (!string.IsNullOrWhiteSpace(parent))
             {
-                yield return parent!;
+                yield return parent;
             }
         }
     }

@@ -429,7 +429,7 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
 
         try
         {
-            var type = Type.GetTypeFromProgID("Publisher.Application");
+            var type = Type.GetTypeFromProgID(MicrosoftPublisherRuntimeLocator.PublisherProgId);
             if (type is null)
             {
                 throw new InvalidOperationException("Microsoft Publisher is not installed or is not registered for COM automation.");

@@ -211,9 +211,8 @@ public sealed class StaTaskRunner : IDisposable
             return !thread.IsAlive;
         }
 
-        var worker = thread;
         // Join blocks, so it runs on the thread pool to keep the caller's thread free.
-        return await Task.Run(() => worker.Join(remaining)).ConfigureAwait(false);
+        return await Task.Run(() => thread.Join(remaining)).ConfigureAwait(false);
     }
 
     private void ThrowIfDisposed()

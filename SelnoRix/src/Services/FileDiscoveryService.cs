@@ -94,9 +94,9 @@ public sealed class FileDiscoveryService : IFileDiscoveryService
     {
         // Validation runs before the duplicate check, so a rejected file is reported again each
         // time it is found.
-        if (!PublisherInputFilePolicy.TryValidate(file, out string? invalidReason))
+        if (!PublisherInputFilePolicy.TryValidate(file, out string invalidReason))
         {
-            result.Rejected.Add(new RejectedInputPath(file, invalidReason!));
+            result.Rejected.Add(new RejectedInputPath(file, invalidReason));
             return;
         }
 

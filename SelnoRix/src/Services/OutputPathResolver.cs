@@ -87,11 +87,11 @@ public sealed class OutputPathResolver(IConflictResolutionService conflictResolu
         {
             // An explicit output file overrides every other option, so a multi-file batch produces
             // rename conflicts on the one name.
-            return PathUtilities.EnsurePdfExtension(options.ExplicitOutputFile!);
+            return PathUtilities.EnsurePdfExtension(options.ExplicitOutputFile);
         }
 
         string sourceDirectory = Path.GetDirectoryName(file.SourcePath) ?? Environment.CurrentDirectory;
-        string? destinationDirectory = sourceDirectory;
+        string destinationDirectory = sourceDirectory;
 
         if (options.OutputMode == OutputMode.CustomFolder && !string.IsNullOrWhiteSpace(options.CustomOutputFolder))
         {
@@ -102,13 +102,13 @@ public sealed class OutputPathResolver(IConflictResolutionService conflictResolu
                 string relative = GetSafeRelativeDirectory(file.SourceRoot, sourceDirectory);
                 if (!string.IsNullOrWhiteSpace(relative))
                 {
-                    destinationDirectory = Path.Combine(destinationDirectory!, relative);
+                    destinationDirectory = Path.Combine(destinationDirectory, relative);
                 }
             }
         }
 
         string fileName = Path.GetFileNameWithoutExtension(file.SourcePath) + ".pdf";
-        return Path.Combine(destinationDirectory!, fileName);
+        return Path.Combine(destinationDirectory, fileName);
     }
 
     private static ResolvedOutputPath ConvertRenamed(string proposedPath, ISet<string> reservedPaths)
