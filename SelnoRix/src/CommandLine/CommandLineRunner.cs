@@ -84,7 +84,7 @@ public sealed class CommandLineRunner
         if (!engineInfo.IsInstalled)
         {
             _logger.Error(engineInfo.Status);
-            return ExitCodes.PublisherNotInstalled;
+            return ExitCodes.ConverterRuntimeMissing;
         }
 
         try

@@ -691,11 +691,11 @@ public sealed class MicrosoftPublisherAutomationEngine(IAppLogger logger) : IPub
                 Directory.CreateDirectory(directory);
             }
 
-            var identity = process.StartTime.ToUniversalTime().Ticks;
+            var startTicks = process.StartTime.ToUniversalTime().Ticks;
             // The format is "pid|startTicks" with UTC ticks, for example
             // "4812|638500000000000000"; TryReadOwnedPublisherIdentity parses exactly these two
             // positive integers.
-            File.WriteAllText(pidFile, $"{process.Id}|{identity}");
+            File.WriteAllText(pidFile, $"{process.Id}|{startTicks}");
             logger.Info($"Isolated worker owns Microsoft Publisher PID {process.Id}.");
         }
         catch (Exception exception)
